@@ -25,6 +25,7 @@ namespace ClassicMenuMusic
         private Harmony Patcher;
         public static Plugin Instance { get; private set; }
         public ManualLogSource LoggerInstance { get; private set; }
+        private static AudioClip lastClip;
         private void Awake()
         {
             // Instance is set first because the static GetAudioClip and the prefix both log
@@ -44,7 +45,7 @@ namespace ClassicMenuMusic
             string filePath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), audioFile);
             string str = "file://" + Path.GetFullPath(filePath).Replace("\\", "/");
             Instance.LoggerInstance.LogMessage(str);
-            var www = new WWW(str);
+            using var www = new WWW(str);
             // The loop spins on the calling thread until the request finishes, so the frame stalls
             // while the file loads.
             do { } while (!www.isDone);
@@ -60,6 +61,7 @@ namespace ClassicMenuMusic
             {
                 case AudioDataLoadState.Failed:
                     Instance.LoggerInstance.LogError("The audio clip failed to load.");
+                    UnityEngine.Object.Destroy(audioClip);
                     return null;
                 default:
                     // A clip that decoded but has zero length is treated as a failure, like an
@@ -67,8 +69,12 @@ namespace ClassicMenuMusic
                     if (audioClip.length == 0f)
                     {
                         Instance.LoggerInstance.LogError("The audio clip had a length of 0.");
+                        UnityEngine.Object.Destroy(audioClip);
                         return null;
                     }
+                    // This clip replaces the one before it on the jukebox.
+                    UnityEngine.Object.Destroy(lastClip);
+                    lastClip = audioClip;
                     return audioClip;
             }
         }

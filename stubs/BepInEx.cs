@@ -1,13 +1,12 @@
 /*
- * Plain stand-in for BepInEx, the plugin loader, which can't be had here: the plugin attribute,
- * the base class that fills Info and Logger from it, and a log source that writes to the console.
+ * Plain stand-in for BepInEx, the plugin loader, which can't be had here: the plugin
+ * attribute, the base class and a log source that writes to the console.
  */
 using System;
 using System.Reflection;
 
 namespace BepInEx
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public class BepInPlugin : Attribute
     {
         public BepInPlugin(string GUID, string Name, string Version)

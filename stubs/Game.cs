@@ -1,6 +1,6 @@
 /*
  * Plain stand-in for the game's own types, which can't be had here: its config, jukebox, network
- * manager and the menu whose checkPanel the plugin patches, doing only the game's plain work.
+ * manager and the menu whose checkPanel the plugin patches.
  */
 using System;
 using System.Runtime.CompilerServices;

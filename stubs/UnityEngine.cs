@@ -1,6 +1,6 @@
 /*
- * Plain stand-in for the Unity engine, which can't be had here: game objects that hold components
- * and call their Awake, and audio clips that WWW reads from a file:// URL and NAudio decodes.
+ * Plain stand-in for the Unity engine, which can't be had here: game objects, components and audio
+ * clips that WWW reads from a file:// URL and NAudio decodes.
  */
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,16 @@ namespace UnityEngine
 {
     public class Object
     {
+        private bool destroyed;
         public string name { get; set; }
+        public static void Destroy(Object obj)
+        {
+            if (obj != null)
+            {
+                obj.destroyed = true;
+            }
+        }
+        public static implicit operator bool(Object exists) => exists != null && !exists.destroyed;
     }
     public class GameObject : Object
     {
@@ -56,11 +65,11 @@ namespace UnityEngine
         public AudioDataLoadState loadState { get; internal set; }
         public float length { get; internal set; }
     }
-    public class WWW
+    public class WWW : IDisposable
     {
         internal readonly string path;
-        internal readonly byte[] bytes;
-        // Reads the whole file at once, so the request is done when the constructor returns.
+        internal byte[] bytes;
+        // Reads the whole file, so the request is done at once.
         public WWW(string url)
         {
             path = new Uri(url).LocalPath;
@@ -75,6 +84,10 @@ namespace UnityEngine
         }
         public bool isDone => true;
         public string error { get; }
+        public void Dispose()
+        {
+            bytes = null;
+        }
     }
     public static class WWWAudioExtensions
     {

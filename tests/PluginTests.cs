@@ -54,8 +54,10 @@ namespace ClassicMenuMusic.Tests
         public void MainMenuPlaysMenuWavInsteadOfTheGameMusic()
         {
             menu.ChangePanel("UI/Menu/Options");
+            AudioClip options = jukebox.Playing;
             menu.ChangePanel(MainMenu);
             AssertPlays("Menu");
+            Assert.False(options);
             Assert.Equal(0, menu.PositionIndex);
         }
 

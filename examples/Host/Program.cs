@@ -1,8 +1,6 @@
 /*
- * Host example: does the part of the game and of BepInEx, which can't be had here, through the
- * stand-ins in stubs/, loads the plugin as BepInEx's chainloader does and changes to each menu
- * panel named on the command line, in order.
- * Usage: dotnet run --project examples/Host -- [--online] [--classic-off] PANEL...
+ * Host example: sets up the game through stubs/, loads the plugin as BepInEx does and changes to
+ * each menu panel named on the command line, in order.
  */
 using System;
 using System.Linq;
