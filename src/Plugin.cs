@@ -42,7 +42,7 @@ namespace ClassicMenuMusic
         }
         public static AudioClip GetAudioClip(string audioFile)
         {
-            string filePath = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), audioFile);
+            string filePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), audioFile);
             string str = "file://" + Path.GetFullPath(filePath).Replace("\\", "/");
             Instance.LoggerInstance.LogMessage(str);
             using var www = new WWW(str);
@@ -156,7 +156,7 @@ namespace ClassicMenuMusic
             FieldInfo listField = menuCameraPosition.GetField("Positions");
             // Positions is read from the MenuCameraPositions component on the same GameObject as
             // the replacer instance.
-            object f2 = (object)__instance.GetComponent(menuCameraPosition);
+            object f2 = __instance.GetComponent(menuCameraPosition);
             object[] array = (object[])listField.GetValue(f2);
             foreach (var data in array)
             {
@@ -164,7 +164,7 @@ namespace ClassicMenuMusic
                 {
                     // Each position's Music clip is compared by reference with each replacement's
                     // Original clip.
-                    if ((AudioClip)musicField.GetValue(data) == (AudioClip)data2.Original)
+                    if ((AudioClip)musicField.GetValue(data) == data2.Original)
                     {
                     }
                 }
