@@ -33,8 +33,8 @@ namespace ClassicMenuMusic
             Instance = this;
             LoggerInstance = Logger;
             this.Patcher = new Harmony(Info.Metadata.GUID);
-            Type cameraPosition = AccessTools.TypeByName("MenuCameraPositions");
-            MethodInfo checkPanel = cameraPosition.GetMethod("checkPanel", BindingFlags.NonPublic | BindingFlags.Instance);
+            Type menuCameraPosition = AccessTools.TypeByName("MenuCameraPositions");
+            MethodInfo checkPanel = menuCameraPosition.GetMethod("checkPanel", BindingFlags.NonPublic | BindingFlags.Instance);
             // Passing the HarmonyMethod as the second argument of Patch registers it as a prefix.
             // Inside this namespace, typeof(MenuCameraPositions) refers to the static class below,
             // not to the game's type.
@@ -43,9 +43,9 @@ namespace ClassicMenuMusic
         public static AudioClip GetAudioClip(string audioFile)
         {
             string filePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), audioFile);
-            string str = "file://" + Path.GetFullPath(filePath).Replace("\\", "/");
-            Instance.LoggerInstance.LogMessage(str);
-            using var www = new WWW(str);
+            string url = "file://" + Path.GetFullPath(filePath).Replace("\\", "/");
+            Instance.LoggerInstance.LogMessage(url);
+            using var www = new WWW(url);
             // The loop spins on the calling thread until the request finishes, so the frame stalls
             // while the file loads.
             do { } while (!www.isDone);
@@ -88,14 +88,14 @@ namespace ClassicMenuMusic
         public static bool checkPanel(ref int ___positionIndex, object[] ___Positions, string __0)
         {
             FieldInfo instanceFi = AccessTools.TypeByName("Config.GameConfig").GetField("instance", BindingFlags.Static | BindingFlags.NonPublic);
-            FieldInfo sectionConfige = AccessTools.TypeByName("Config.GameConfig").GetField("soundConfig", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo soundConfigFi = AccessTools.TypeByName("Config.GameConfig").GetField("soundConfig", BindingFlags.Instance | BindingFlags.NonPublic);
             // If the config instance is null, the ClassicMusicEnabled check is skipped and the
             // replacement runs anyway.
-            object realInstance = instanceFi.GetValue(null);
-            if (realInstance != null)
+            object gameConfig = instanceFi.GetValue(null);
+            if (gameConfig != null)
             {
-                SoundConfigSection instance = (SoundConfigSection)sectionConfige.GetValue(realInstance);
-                if (!instance.ClassicMusicEnabled)
+                SoundConfigSection soundConfig = (SoundConfigSection)soundConfigFi.GetValue(gameConfig);
+                if (!soundConfig.ClassicMusicEnabled)
                 {
                     // let the original method run
                     return true;
@@ -156,15 +156,15 @@ namespace ClassicMenuMusic
             FieldInfo listField = menuCameraPosition.GetField("Positions");
             // Positions is read from the MenuCameraPositions component on the same GameObject as
             // the replacer instance.
-            object f2 = __instance.GetComponent(menuCameraPosition);
-            object[] array = (object[])listField.GetValue(f2);
-            foreach (var data in array)
+            object cameraPositions = __instance.GetComponent(menuCameraPosition);
+            object[] positions = (object[])listField.GetValue(cameraPositions);
+            foreach (var position in positions)
             {
-                foreach (var data2 in __instance.ClassicReplacements)
+                foreach (var replacement in __instance.ClassicReplacements)
                 {
                     // Each position's Music clip is compared by reference with each replacement's
                     // Original clip.
-                    if ((AudioClip)musicField.GetValue(data) == data2.Original)
+                    if ((AudioClip)musicField.GetValue(position) == replacement.Original)
                     {
                     }
                 }
